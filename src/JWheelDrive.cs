@@ -1,0 +1,7 @@
+// Which wheels MotorControl drives.
+public enum JWheelDrive
+{
+	Front,
+	Back,
+	All
+}
