@@ -121,7 +121,7 @@ public class Play
 			"pointer={21} tyre={22} car={23} transports={24} turret={25} blood={26}",
 			Time.time, Scene.bike.transform.position, m.speed, m.currentGear, m.motorRPM, wheels, Angle(m.bikeSteer.localEulerAngles.y),
 			Angle(Scene.bike.transform.eulerAngles.z), m.brakeLights[0].intensity, m.shiftController, m.nitro.volume,
-			m.shiftParticle.emissionRate, Scene.bike.audio.pitch, Scene.camera.position, Scene.camera.eulerAngles, h.health,
+			m.shiftParticle.emissionRate, Scene.bike.audio?.pitch, Scene.camera.position, Scene.camera.eulerAngles, h.health,
 			h.healthBar.GetComponent<UnityEngine.UI.RawImage>().texture?.name, h.score.text, Scene.hud.GetComponent<test>().val.text,
 			Scene.hud.transform.localScale.x, Scene.hud.transform.localScale.y, Scene.pointer.position,
 			Angle((float)(2 * Math.Atan2(tyre.x, tyre.w) * 180 / Math.PI)), Scene.trafficCar.position,
