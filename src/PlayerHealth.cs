@@ -52,13 +52,13 @@ public class PlayerHealth : MonoBehaviour {
 
 
 	/// <summary>
-	/// Drops the last character of health's text: 100 gives "10" and 45 gives "4", so each texture
-	/// covers ten health points.
+	/// Drops the last character of health's text: 100 gives "10", 45 gives "4" and 5 gives "0", so each
+	/// texture covers ten health points.
 	/// </summary>
 	void ChangeHealthbarImage(){
 
 		string index = health.ToString();
-		index = index.Remove(index.Length-1);
+		index = "0" + index.Remove(index.Length-1);
 		healthBar.gameObject.GetComponent<RawImage>().texture=healthBarList[int.Parse(index)];
 	}
 	public void SlapOrBullet(string val){

@@ -79,7 +79,7 @@ public class TransportController : MonoBehaviour {
 		//when the object are moved to first position then again they are paused so that they dont move accidentally
 		for (int i=0;i<children.Length;i++){
 			children[i].transform.localPosition = originalCopyOfChildTransformPOSITION [i];
-			children[i].transform.eulerAngles = originalCopyOfChildTransformROTATION [i];
+			children[i].transform.localEulerAngles = originalCopyOfChildTransformROTATION [i];
 			children[i].transform.localScale = originalCopyOfChildTransformSCALE [i];
 			// Reset comes after the transforms are restored, then Pause, so the child waits at its
 			// first point until StartMoving.
@@ -96,7 +96,7 @@ public class TransportController : MonoBehaviour {
 	void StartMoving (){
 		for (int i=0;i<children.Length;i++){
 			children[i].transform.localPosition = originalCopyOfChildTransformPOSITION [i];
-			children[i].transform.eulerAngles = originalCopyOfChildTransformROTATION [i];
+			children[i].transform.localEulerAngles = originalCopyOfChildTransformROTATION [i];
 			children[i].transform.localScale = originalCopyOfChildTransformSCALE [i];
 			// Same restore as StopMoving, but Resume runs before StartMove so the child actually
 			// moves.
