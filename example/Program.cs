@@ -116,7 +116,7 @@ public class Play
 		Quaternion tyre = Scene.tyres[0].localRotation;
 		string blood = (h.bloodSplash.activeSelf ? "splash " : "") + (h.bloodScreen.activeSelf ? "screen" : "");
 		return string.Format(Invariant,
-			"t={0:F2} pos={1} speed={2:F1} gear={3} motorRPM={4:F0} {5} bar={6} lean={7} light={8:F2} boost={9} nitro={10:F2} " +
+			"t={0:F2} pos={1} speed={2:F1} gear={3} motorRPM={4:F0} {5} handlebar={6} lean={7} light={8:F2} boost={9} nitro={10:F2} " +
 			"particles={11:F1} pitch={12:F2} cam={13} view={14} health={15} bar={16} score={17} readout=\"{18}\" hud={19:F2}x{20:F2} " +
 			"pointer={21} tyre={22} car={23} transports={24} turret={25} blood={26}",
 			Time.time, Scene.bike.transform.position, m.speed, m.currentGear, m.motorRPM, wheels, Angle(m.bikeSteer.localEulerAngles.y),
