@@ -128,7 +128,6 @@ namespace UnityEngine
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
