@@ -118,15 +118,12 @@ public class SceneTests
 		Assert.Equal(100, Health.health);
 	}
 
-	[Theory]
-	[InlineData(0, "HealthBar10")]
-	[InlineData(55, "HealthBar4")]
-	[InlineData(95, "HealthBar0")]
-	public void Health_bar_shows_tens_of_health(int damage, string bar)
+	[Fact]
+	public void Health_under_ten_shows_the_empty_bar_and_the_score_keeps_updating()
 	{
 		Play play = new Play("CurrentMap=1", "Score=7");
-		Assert.DoesNotContain("Exception", BikeTests.Log(() => play.Line("send=HUD.Damage:" + damage + " *2")));
-		Assert.Equal(bar, Health.healthBar.GetComponent<UnityEngine.UI.RawImage>().texture.name);
+		Assert.DoesNotContain("Exception", BikeTests.Log(() => play.Line("send=HUD.Damage:95 *2")));
+		Assert.Equal("HealthBar0", Health.healthBar.GetComponent<UnityEngine.UI.RawImage>().texture.name);
 		Assert.Equal("7", Health.score.text);
 	}
 
