@@ -200,16 +200,13 @@ namespace UnityEngine
 
 	public class Transform : Component
 	{
-		Vector3 localPos;
-		Quaternion localRot = Quaternion.identity;
-		Vector3 scale = Vector3.one;
 		Transform parentTransform;
 		internal List<Transform> children = new List<Transform>();
 
-		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
-		public Vector3 localScale { get { return scale; } set { scale = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
+		public Vector3 localPosition { get; set; }
+		public Quaternion localRotation { get; set; } = Quaternion.identity;
+		public Vector3 localScale { get; set; } = Vector3.one;
+		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public int childCount { get { return children.Count; } }
@@ -217,19 +214,19 @@ namespace UnityEngine
 
 		public Vector3 lossyScale
 		{
-			get { return parentTransform == null ? scale : Vector3.Scale(parentTransform.lossyScale, scale); }
+			get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
 		}
 
 		public Vector3 position
 		{
-			get { return parentTransform == null ? localPos : parentTransform.position + parentTransform.rotation * Vector3.Scale(parentTransform.lossyScale, localPos); }
-			set { localPos = parentTransform == null ? value : Vector3.Scale(Quaternion.Inverse(parentTransform.rotation) * (value - parentTransform.position), Inverse(parentTransform.lossyScale)); }
+			get { return parentTransform == null ? localPosition : parentTransform.position + parentTransform.rotation * Vector3.Scale(parentTransform.lossyScale, localPosition); }
+			set { localPosition = parentTransform == null ? value : Vector3.Scale(Quaternion.Inverse(parentTransform.rotation) * (value - parentTransform.position), Inverse(parentTransform.lossyScale)); }
 		}
 
 		public Quaternion rotation
 		{
-			get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
-			set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
+			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
 		/// <summary>Setting the parent keeps the world position, rotation and scale.</summary>
@@ -245,13 +242,13 @@ namespace UnityEngine
 				value?.children.Add(this);
 				position = p;
 				rotation = r;
-				scale = value == null ? s : Vector3.Scale(s, Inverse(value.lossyScale));
+				localScale = value == null ? s : Vector3.Scale(s, Inverse(value.lossyScale));
 			}
 		}
 
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
-			localRot = localRot * Quaternion.Euler(xAngle, yAngle, zAngle);
+			localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
 		}
 
 		static Vector3 Inverse(Vector3 v) { return new Vector3(1 / v.x, 1 / v.y, 1 / v.z); }
