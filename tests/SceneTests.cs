@@ -7,6 +7,7 @@ public class SceneTests
 	static Vector3 Pivot { get { return Scene.bike.transform.position + new Vector3(0, 5, 0); } }
 	static float Ahead(Transform t) { return Vector3.Dot(t.position - Scene.bike.transform.position, Scene.bike.transform.forward); }
 	static PlayerHealth Health { get { return Scene.hud.GetComponent<PlayerHealth>(); } }
+	static string Bar { get { return Health.healthBar.GetComponent<UnityEngine.UI.RawImage>().texture.name; } }
 	static Transform Car(int transport, int child) { return Scene.transports[transport].GetChild(child); }
 
 	[Fact]
@@ -99,7 +100,7 @@ public class SceneTests
 		play.Line("send=HUD.SlapOrBullet:Slap");
 		play.Line("send=HUD.Damage:30");
 		Assert.Equal(70, Health.health);
-		Assert.Equal("HealthBar7", Health.healthBar.GetComponent<UnityEngine.UI.RawImage>().texture.name);
+		Assert.Equal("HealthBar7", Bar);
 		Assert.Equal("42", Health.score.text);
 		Assert.Equal(Health.SlapHitSound, Scene.hud.audio.clip);
 		Assert.True(Scene.hud.audio.isPlaying);
@@ -110,7 +111,7 @@ public class SceneTests
 		play.Line("*25");
 		Assert.False(Health.bloodScreen.activeSelf);
 		string log = BikeTests.Log(() => play.Line("send=HUD.Damage:70"));
-		Assert.Equal("HealthBar0", Health.healthBar.GetComponent<UnityEngine.UI.RawImage>().texture.name);
+		Assert.Equal("HealthBar0", Bar);
 		Assert.Contains("SendMessage ActionToPerformAfterWaveOver has no receiver!", log);
 		play.Line("send=HUD.Medicine");
 		Assert.Equal(100, Health.health);
@@ -123,7 +124,7 @@ public class SceneTests
 	{
 		Play play = new Play("CurrentMap=1", "Score=7");
 		Assert.DoesNotContain("Exception", BikeTests.Log(() => play.Line("send=HUD.Damage:95 *2")));
-		Assert.Equal("HealthBar0", Health.healthBar.GetComponent<UnityEngine.UI.RawImage>().texture.name);
+		Assert.Equal("HealthBar0", Bar);
 		Assert.Equal("7", Health.score.text);
 	}
 
