@@ -79,6 +79,7 @@ public static class Scene
 		barrier = new GameObject("Barrier");
 		barrier.transform.position = new Vector3(0, 0, 60);
 		transports = new[] { Transport("Transport1", new Vector3(10, 0, 40)), Transport("Transport2", new Vector3(-10, 0, 80)) };
+		transports[1].gameObject.SetActive(false);
 		GameObject path = new GameObject("Path");
 		path.transform.position = new Vector3(0, 0, 50);
 		path.AddComponent<MeshCollider>().isTrigger = true;

@@ -10,7 +10,7 @@ public class TransportController : MonoBehaviour {
 	Vector3 [] originalCopyOfChildTransformROTATION;
 	Vector3 [] originalCopyOfChildTransformSCALE;
 	// Use this for initialization
-	void Start () {
+	void Awake () {
 		// Enable and Disable rely on this capture having already run.
 		GetChildrenAndStorePosition ();
 	}

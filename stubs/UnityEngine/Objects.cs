@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -76,7 +77,16 @@ namespace UnityEngine
 
 		public bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public void SetActive(bool value) { activeSelf = value; }
+		public void SetActive(bool value)
+		{
+			activeSelf = value;
+			if (value) EngineHost.Awaken(Tree().Where(b => b.gameObject.activeInHierarchy));
+		}
+
+		IEnumerable<MonoBehaviour> Tree()
+		{
+			return components.OfType<MonoBehaviour>().Concat(Enumerable.Range(0, transform.childCount).SelectMany(i => transform.GetChild(i).gameObject.Tree()));
+		}
 		public GameObject gameObject { get { return this; } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }

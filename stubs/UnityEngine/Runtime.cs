@@ -51,14 +51,20 @@ namespace UnityEngine
 				if (b && b.started && b.enabled && b.gameObject.activeInHierarchy) b.Call(callback);
 		}
 
-		public static void Frame()
+		/// <summary>Awake, once a behaviour; SetActive calls it at once for an object that it activates, as Unity does.</summary>
+		internal static void Awaken(IEnumerable<MonoBehaviour> behaviours)
 		{
-			List<MonoBehaviour> behaviours = Behaviours();
-			foreach (MonoBehaviour b in behaviours.Where(b => !b.awoken))
+			foreach (MonoBehaviour b in behaviours.Where(b => !b.awoken).ToList())
 			{
 				b.awoken = true;
 				b.Call("Awake");
 			}
+		}
+
+		public static void Frame()
+		{
+			List<MonoBehaviour> behaviours = Behaviours();
+			Awaken(behaviours);
 			foreach (MonoBehaviour b in behaviours.Where(b => !b.started && b.enabled && b.gameObject.activeInHierarchy))
 			{
 				b.started = true;
