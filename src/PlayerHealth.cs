@@ -57,7 +57,7 @@ public class PlayerHealth : MonoBehaviour {
 	/// </summary>
 	void ChangeHealthbarImage(){
 
-		string index = health.ToString();
+		string index = ((int)health).ToString();
 		index = "0" + index.Remove(index.Length-1);
 		healthBar.gameObject.GetComponent<RawImage>().texture=healthBarList[int.Parse(index)];
 	}

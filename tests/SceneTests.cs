@@ -120,11 +120,14 @@ public class SceneTests
 	}
 
 	[Fact]
-	public void Health_under_ten_shows_the_empty_bar_and_the_score_keeps_updating()
+	public void Health_under_ten_or_fractional_picks_its_bar_and_the_score_keeps_updating()
 	{
 		Play play = new Play("CurrentMap=1", "Score=7");
 		Assert.DoesNotContain("Exception", BikeTests.Log(() => play.Line("send=HUD.Damage:95 *2")));
 		Assert.Equal("HealthBar0", Bar);
+		Health.health = 45.5f;
+		Assert.DoesNotContain("Exception", BikeTests.Log(() => play.Line("")));
+		Assert.Equal("HealthBar4", Bar);
 		Assert.Equal("7", Health.score.text);
 	}
 
