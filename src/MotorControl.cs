@@ -133,7 +133,7 @@ public class MotorControl : MonoBehaviour
         // That radius is copied and the temporary collider is destroyed, so only the separate
         // collider takes part in physics.
         wheel.transform.gameObject.AddComponent<WheelCollider>();
-        WheelCollider col = (WheelCollider)wheelOb.AddComponent(typeof(WheelCollider));
+        WheelCollider col = wheelOb.AddComponent<WheelCollider>();
 
         col.transform.localScale = wheel.transform.localScale;
         col.radius = wheel.transform.GetComponent<WheelCollider>().radius;
@@ -236,7 +236,7 @@ public class MotorControl : MonoBehaviour
 
         }
 
-        audioSource = (AudioSource)GetComponent(typeof(AudioSource));
+        audioSource = GetComponent<AudioSource>();
 
         // Without an AudioSource the engine pitch and volume step is skipped; driving still works.
         if (audioSource == null)
@@ -561,8 +561,7 @@ public class MotorControl : MonoBehaviour
             {
                 // No throttle leaves 200 brake torque so the bike rolls to a stop; with throttle a
                 // brake torque of 1 stays on.
-                col.brakeTorque = 
-		    rightForw == 0 ? col.brakeTorque = 200 : col.brakeTorque = 1;
+                col.brakeTorque = rightForw == 0 ? 200 : 1;
                 // brackF is a skid factor: it drifts towards 1 above 20 km/h, 3 between 1 and 20,
                 // and 0 when stopped. Above 3 it enables skid effects.
                 if (speed > 1)
@@ -982,8 +981,7 @@ public class MotorControl : MonoBehaviour
             }
             else
             {
-                col.brakeTorque = 
-                rightForw == 0 ? col.brakeTorque = 200 : col.brakeTorque = 1;
+                col.brakeTorque = rightForw == 0 ? 200 : 1;
                 if (speed > 1)
                 {
                     if (speed > 20)

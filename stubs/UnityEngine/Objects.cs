@@ -136,7 +136,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 		public Collider collider { get { return gameObject.collider; } }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
 	}
 
