@@ -74,11 +74,11 @@ public class MotorControl : MonoBehaviour
     
     float wantedRPM = 0;
     float curRotation;
-    float brackF;
+    float skidFactor;
     
     [HideInInspector]
     public bool crash;
-    bool shifmotor;
+    bool shiftCharged;
     [HideInInspector]
     public bool shiftController;
     
@@ -507,7 +507,6 @@ public class MotorControl : MonoBehaviour
         float rpm = 0;
         int nwheels = 0;
 
-        bool grated = false;
         int index = 0;
         foreach (WheelData data in wheels)
         {
@@ -545,11 +544,11 @@ public class MotorControl : MonoBehaviour
                 {
                     if (handBrake && rightForw > 0)
                     {
-                        brackF = Mathf.Lerp(brackF, 10, rightForw * Time.deltaTime);
+                        skidFactor = Mathf.Lerp(skidFactor, 10, rightForw * Time.deltaTime);
                     }
                     else
                     {
-                        brackF = Mathf.Lerp(brackF, 5, 0.2f * Time.deltaTime);
+                        skidFactor = Mathf.Lerp(skidFactor, 5, 0.2f * Time.deltaTime);
                     }
                     wantedRPM = 0;
                     col.brakeTorque = brakeTorque;
@@ -562,22 +561,22 @@ public class MotorControl : MonoBehaviour
                 // No throttle leaves 200 brake torque so the bike rolls to a stop; with throttle a
                 // brake torque of 1 stays on.
                 col.brakeTorque = rightForw == 0 ? 200 : 1;
-                // brackF is a skid factor: it drifts towards 1 above 20 km/h, 3 between 1 and 20,
+                // skidFactor drifts towards 1 above 20 km/h, 3 between 1 and 20,
                 // and 0 when stopped. Above 3 it enables skid effects.
                 if (speed > 1)
                 {
                     if (speed > 20)
                     {
-                        brackF = Mathf.Lerp(brackF, 1, 0.01f);
+                        skidFactor = Mathf.Lerp(skidFactor, 1, 0.01f);
                     }
                     else
                     {
-                        brackF = Mathf.Lerp(brackF, 3, 0.01f);
+                        skidFactor = Mathf.Lerp(skidFactor, 3, 0.01f);
                     }
                 }
                 else
                 {
-                    brackF = Mathf.Lerp(brackF, 0, 0.01f);
+                    skidFactor = Mathf.Lerp(skidFactor, 0, 0.01f);
                 }
                 curRotation = data.rotation;
             }
@@ -585,13 +584,13 @@ public class MotorControl : MonoBehaviour
            
             // The boost block sits inside the wheel loop, so with two wheels it runs twice per
             // physics step. A full charge of 100 drains 0.6 per step and refills 0.2 per step.
-            if (shiftController && speed > 5 && shifmotor && inp <= 0.18f && inp >= -0.18f)
+            if (shiftController && speed > 5 && shiftCharged && inp <= 0.18f && inp >= -0.18f)
             {
                 // Checked before the drain, so the boost ends one pass after powerShift reaches 0
                 // and must be re-armed by SetShiftController.
                 if (powerShift == 0)
                 {
-                    shifmotor = false;
+                    shiftCharged = false;
                     shiftController = false;
                 }
                 powerShift = Mathf.MoveTowards(powerShift, 0, 0.3f);
@@ -611,7 +610,7 @@ public class MotorControl : MonoBehaviour
                 // Boost is allowed again only once the charge has refilled past 20.
                 if (powerShift > 20)
                 {
-                    shifmotor = true;
+                    shiftCharged = true;
                 }
                 nitro.volume = Mathf.Lerp(nitro.volume, 0, 0.2f);
                 powerShift = Mathf.MoveTowards(powerShift, 100, 0.1f);
@@ -648,13 +647,13 @@ public class MotorControl : MonoBehaviour
 
                     ParticleEmitter em = Particle[index].GetComponent<ParticleEmitter>();
 
-                    if (handBrake || brackF > 3 || rightForw < 0)
+                    if (handBrake || skidFactor > 3 || rightForw < 0)
                     {
                         if (speed > 10 && currentGear > 0)
                         {
                             // Skids show only above 10 km/h in a forward gear: on both wheels when
-                            // braking, and on the rear alone for handbrake or high brackF.
-                            if (rightForw < 0 || (handBrake || brackF > 3) && data == wheels[1])
+                            // braking, and on the rear alone for handbrake or high skidFactor.
+                            if (rightForw < 0 || (handBrake || skidFactor > 3) && data == wheels[1])
                             {
                                 if (!Particle[index].audio.isPlaying)
                                     Particle[index].audio.Play();
@@ -682,7 +681,6 @@ public class MotorControl : MonoBehaviour
                 //deal with working ou the wheels current pos, it cna go through the rev floor at times
                 lpos.y = Mathf.Clamp(lpos.y, -10, data.curY);
 
-                grated = grated || data.motor;
 
                 //we are grounded, if we are getting ouselves off the ground then we should give ourselves a bit 
                 //of extra momentum and stability so we maintain control.
@@ -747,20 +745,20 @@ public class MotorControl : MonoBehaviour
 
         // 250 rpm per table row: 2600 rpm gives row 10 (0.8). The peak rows 7 and 8 cover
         // 1750–2249.
-        int index2 = (int)(motorRPM / efficiencyTableStep);
+        int efficiencyIndex = (int)(motorRPM / efficiencyTableStep);
 
 
-        if (index2 >= efficiencyTable.Length)
+        if (efficiencyIndex >= efficiencyTable.Length)
         {
-            index2 = efficiencyTable.Length - 1;
+            efficiencyIndex = efficiencyTable.Length - 1;
         }
-        if (index2 < 0)
+        if (efficiencyIndex < 0)
         {
-            index2 = 0;
+            efficiencyIndex = 0;
         }
 
         // Reverse's negative ratio makes this torque negative, which drives backwards.
-        float newTorque = curTorque * gears[currentGear] * efficiencyTable[index2];
+        float newTorque = curTorque * gears[currentGear] * efficiencyTable[efficiencyIndex];
 
         foreach (WheelData data in wheels)
         {
@@ -776,12 +774,12 @@ public class MotorControl : MonoBehaviour
                 }
                 else
                 {
-                    float curTorque = col.motorTorque;
+                    float lastTorque = col.motorTorque;
                     if (!handBrake)
                     {
                         // Torque eases 10% per step towards the table value; with the handbrake
                         // held it is left unchanged.
-                        col.motorTorque = curTorque * 0.9f + newTorque * 0.1f;
+                        col.motorTorque = lastTorque * 0.9f + newTorque * 0.1f;
                     }
                 }
             }
@@ -933,7 +931,6 @@ public class MotorControl : MonoBehaviour
         float rpm = 0;
         int nwheels = 0;
 
-        bool grated = false;
         int index = 0;
         foreach (WheelData data in wheels)
         {
@@ -968,11 +965,11 @@ public class MotorControl : MonoBehaviour
                 {
                     if (handBrake && rightForw > 0)
                     {
-                        brackF = Mathf.Lerp(brackF, 10, rightForw * Time.deltaTime);
+                        skidFactor = Mathf.Lerp(skidFactor, 10, rightForw * Time.deltaTime);
                     }
                     else
                     {
-                        brackF = Mathf.Lerp(brackF, 5, 0.2f * Time.deltaTime);
+                        skidFactor = Mathf.Lerp(skidFactor, 5, 0.2f * Time.deltaTime);
                     }
                     wantedRPM = 0;
                     col.brakeTorque = brakeTorque;
@@ -986,26 +983,26 @@ public class MotorControl : MonoBehaviour
                 {
                     if (speed > 20)
                     {
-                        brackF = Mathf.Lerp(brackF, 1, 0.01f);
+                        skidFactor = Mathf.Lerp(skidFactor, 1, 0.01f);
                     }
                     else
                     {
-                        brackF = Mathf.Lerp(brackF, 3, 0.01f);
+                        skidFactor = Mathf.Lerp(skidFactor, 3, 0.01f);
                     }
                 }
                 else
                 {
-                    brackF = Mathf.Lerp(brackF, 0, 0.01f);
+                    skidFactor = Mathf.Lerp(skidFactor, 0, 0.01f);
                 }
                 curRotation = data.rotation;
             }
 
 
-            if (shiftController && speed > 5 && shifmotor && inp <= 0.18f && inp >= -0.18f)
+            if (shiftController && speed > 5 && shiftCharged && inp <= 0.18f && inp >= -0.18f)
             {
                 if (powerShift == 0)
                 {
-                    shifmotor = false;
+                    shiftCharged = false;
                     shiftController = false;
                 }
                 powerShift = Mathf.MoveTowards(powerShift, 0, 0.3f);
@@ -1024,7 +1021,7 @@ public class MotorControl : MonoBehaviour
             {
                 if (powerShift > 20)
                 {
-                    shifmotor = true;
+                    shiftCharged = true;
                 }
                 nitro.volume = Mathf.Lerp(nitro.volume, 0, 0.2f);
                 powerShift = Mathf.MoveTowards(powerShift, 100, 0.1f);
@@ -1056,11 +1053,11 @@ public class MotorControl : MonoBehaviour
 
                     ParticleEmitter em = Particle[index].GetComponent<ParticleEmitter>();
 
-                    if (handBrake || brackF > 3 || rightForw < 0)
+                    if (handBrake || skidFactor > 3 || rightForw < 0)
                     {
                         if (speed > 10 && currentGear > 0)
                         {
-                            if (rightForw < 0 || (handBrake || brackF > 3) && data == wheels[1])
+                            if (rightForw < 0 || (handBrake || skidFactor > 3) && data == wheels[1])
                             {
                                 if (!Particle[index].audio.isPlaying)
                                     Particle[index].audio.Play();
@@ -1088,7 +1085,6 @@ public class MotorControl : MonoBehaviour
                 //deal with working ou the wheels current pos, it cna go through the rev floor at times
                 lpos.y = Mathf.Clamp(lpos.y, -10, data.curY);
 
-                grated = grated || data.motor;
 
                 //we are grounded, if we are getting ouselves off the ground then we should give ourselves a bit 
                 //of extra momentum and stability so we maintain control.
@@ -1142,19 +1138,19 @@ public class MotorControl : MonoBehaviour
             motorRPM = 5200;
         }
 
-        int index2 = (int)(motorRPM / efficiencyTableStep);
+        int efficiencyIndex = (int)(motorRPM / efficiencyTableStep);
 
 
-        if (index2 >= efficiencyTable.Length)
+        if (efficiencyIndex >= efficiencyTable.Length)
         {
-            index2 = efficiencyTable.Length - 1;
+            efficiencyIndex = efficiencyTable.Length - 1;
         }
-        if (index2 < 0)
+        if (efficiencyIndex < 0)
         {
-            index2 = 0;
+            efficiencyIndex = 0;
         }
 
-        float newTorque = curTorque * gears[currentGear] * efficiencyTable[index2];
+        float newTorque = curTorque * gears[currentGear] * efficiencyTable[efficiencyIndex];
 
         foreach (WheelData data in wheels)
         {
@@ -1168,10 +1164,10 @@ public class MotorControl : MonoBehaviour
                 }
                 else
                 {
-                    float curTorque = col.motorTorque;
+                    float lastTorque = col.motorTorque;
                     if (!handBrake)
                     {
-                        col.motorTorque = curTorque * 0.9f + newTorque * 0.1f;
+                        col.motorTorque = lastTorque * 0.9f + newTorque * 0.1f;
                     }
                 }
             }
