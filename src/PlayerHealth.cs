@@ -47,7 +47,7 @@ public class PlayerHealth : MonoBehaviour {
 
 	
 	void ShowScore(){
-		score.text = string.Empty+ PlayerPrefs.GetInt("Score").ToString();
+		score.text = PlayerPrefs.GetInt("Score").ToString();
 	}
 
 
