@@ -20,8 +20,8 @@ public class PointerFollow : MonoBehaviour {
 		Follow ();
 	}
 	void Follow(){
-		Vector3 temp = FollowObject.transform.position; 
+		Vector3 followPosition = FollowObject.transform.position; 
 		// Height keeps this object's own value. Only x and z track the target, plus the offsets.
-		gameObject.transform.position = new Vector3 (temp.x+x,transform.position.y,temp.z+z);
+		gameObject.transform.position = new Vector3 (followPosition.x+x,transform.position.y,followPosition.z+z);
 	}
 }

@@ -7,7 +7,7 @@ public class active : MonoBehaviour {
 	public bool isRayhit;  
 	public GameObject ball;
 	RaycastHit hit;
-	RaycastHit hitt; 
+	RaycastHit targetHit; 
 	/// <summary>
 	/// The default mask 1 &lt;&lt; 8 lets the ray hit only layer 8.
 	/// </summary>
@@ -21,10 +21,10 @@ public class active : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		float dis = Vector3.Distance(target.transform.position, gameObject.transform.position);
+		float distance = Vector3.Distance(target.transform.position, gameObject.transform.position);
 		// Turning and the ray check happen only within Range. The turn covers 3 × deltaTime of the
 		// remaining rotation each frame.
-		if(dis < Range){
+		if(distance < Range){
 			gameObject.transform.rotation = Quaternion.Slerp(gameObject.transform.rotation, Quaternion.LookRotation(target.transform.position - gameObject.transform.position), 3 * Time.deltaTime); 
 
 			MoveRay();
@@ -36,9 +36,9 @@ public class active : MonoBehaviour {
 	void MoveRay ( ){
 			Vector3 direction = target.transform.position - transform.position;
 			// Does the ray intersect any objects in the masked layer
-			if (Physics.Raycast (transform.position, direction, out hitt, 1000f,layerMask)) {
+			if (Physics.Raycast (transform.position, direction, out targetHit, 1000f,layerMask)) {
 				Debug.DrawRay(transform.position, direction);
-				if(hitt.collider.gameObject.tag=="Player"){
+				if(targetHit.collider.gameObject.tag=="Player"){
 					StartCoroutine(WaitForRayCast());
 				}
 			}

@@ -15,20 +15,17 @@ public class test : MonoBehaviour {
 		AccelTest ();
 	}
 	void AccelTest(){
-		GameObject temp = GameObject.Find("Motorcycle");
-		var go = temp.GetComponent<MotorControl>();
-		val.text = "Accel: " + go.accelController.ToString();
+		var motor = GameObject.Find("Motorcycle").GetComponent<MotorControl>();
+		val.text = "Accel: " + motor.accelController.ToString();
 	}
 	void ShiftTest(){
-		GameObject temp = GameObject.Find("Motorcycle");
-		var go = temp.GetComponent<MotorControl>();
-		val.text = "shift: " + go.shiftController.ToString();
+		var motor = GameObject.Find("Motorcycle").GetComponent<MotorControl>();
+		val.text = "shift: " + motor.shiftController.ToString();
 	}
 
 	void SteerTest(){
-		GameObject temp = GameObject.Find("Motorcycle");
-		var go = temp.GetComponent<MotorControl>();
-		val.text = "steer: " + go.steerVal.ToString("00.000") + " shift: "+ go.shiftController.ToString();
+		var motor = GameObject.Find("Motorcycle").GetComponent<MotorControl>();
+		val.text = "steer: " + motor.steerVal.ToString("00.000") + " shift: "+ motor.shiftController.ToString();
 	}
 	
 	/// <summary>
@@ -37,12 +34,12 @@ public class test : MonoBehaviour {
 	/// </summary>
 	void BrakeTest(){ //this code is used to test if player is tilting the screen backwards some amount and shows the result
 		if (Application.platform == RuntimePlatform.Android) {
-			float val2 = Mathf.Clamp (Input.acceleration.z * 1.1f, -1, 1);
+			float tilt = Mathf.Clamp (Input.acceleration.z * 1.1f, -1, 1);
 			
-			if (val2 <= -0.4f) { //if the phone is tilted a value of 0.4 backwards then show true
-				val.text = val2 + "   ---  true";
+			if (tilt <= -0.4f) { //if the phone is tilted a value of 0.4 backwards then show true
+				val.text = tilt + "   ---  true";
 			} else {
-				val.text = val2 + "   ---  false";
+				val.text = tilt + "   ---  false";
 			}
 		}
 	}
