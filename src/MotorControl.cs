@@ -681,7 +681,6 @@ public class MotorControl : MonoBehaviour
                 //deal with working ou the wheels current pos, it cna go through the rev floor at times
                 lpos.y = Mathf.Clamp(lpos.y, -10, data.curY);
 
-
                 //we are grounded, if we are getting ouselves off the ground then we should give ourselves a bit 
                 //of extra momentum and stability so we maintain control.
                 if (!crash)
@@ -1084,7 +1083,6 @@ public class MotorControl : MonoBehaviour
 
                 //deal with working ou the wheels current pos, it cna go through the rev floor at times
                 lpos.y = Mathf.Clamp(lpos.y, -10, data.curY);
-
 
                 //we are grounded, if we are getting ouselves off the ground then we should give ourselves a bit 
                 //of extra momentum and stability so we maintain control.
